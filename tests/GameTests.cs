@@ -159,10 +159,11 @@ public class GameTests : IDisposable
         Assert.True(ai.lastBeenHitBy == scene.myPlayer);
         Assert.True(scene.myPlayer.lastBeenHitBy == ai);
         Assert.Equal(9, ai.gameObject.layer);
+        Assert.Equal(9, scene.myPlayer.gameObject.layer);
         Assert.True(ai._rigidbody.velocity.x > 20);
 
         // Nothing else may touch it while it waits to leave layer 9.
-        scene.ais().FindAll(other => other != ai).ForEach(UnityEngine.Object.Destroy);
+        scene.ais().FindAll(other => other != ai).ForEach(other => UnityEngine.Object.Destroy(other.gameObject));
         scene.myPlayer.freeze();
         scene.myPlayer.transform.position = new Vector3(15, 1.8f, 8);
         Engine.Run(1.9f);
@@ -340,6 +341,7 @@ public class GameTests : IDisposable
         float mass = deneme.mass;
         Engine.Run(1);
         Assert.Equal(mass * 199 / 200, deneme.mass, 3);
+        Assert.Equal(1.85f, deneme.transform.position.y, 3);
 
         Engine.ClickGuiButton(0);
         Assert.Equal(Vector3.forward, deneme.direction);
@@ -382,7 +384,7 @@ public class GameTests : IDisposable
     [Fact]
     public void mapsDoNotRepeatWithinACycle()
     {
-        for (int cycle = 0; cycle < 2; cycle++)
+        for (int cycle = 0; cycle < 4; cycle++)
         {
             var seen = new HashSet<int>();
             for (int i = 0; i < 3; i++)

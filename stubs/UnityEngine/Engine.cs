@@ -82,9 +82,9 @@ namespace UnityEngine
             if (go.activeInHierarchy) go.disable();
             foreach (Transform child in go.transform.children.ToArray()) destroy(child.gameObject);
             go.transform.parent?.children.Remove(go.transform);
+            objects.Remove(go);
             foreach (Component c in go.components) c.destroyed = true;
             go.destroyed = true;
-            objects.Remove(go);
         }
 
         /// <summary>The scripts on active objects, started or still waiting for Start.</summary>

@@ -28,7 +28,6 @@ namespace UnityEngine
         /// <summary>The object leaves the scene at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
-            if (obj is Component c) obj = c.gameObject;
             if (obj is GameObject go && !Engine.toDestroy.Contains(go)) Engine.toDestroy.Add(go);
         }
 
@@ -69,7 +68,8 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        GameObject(bool unregistered) { }
+        /// <summary>An empty object for a clone, which copies its components itself.</summary>
+        GameObject(bool clone) { }
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
@@ -134,7 +134,6 @@ namespace UnityEngine
             foreach (Transform child in transform.children) child.gameObject.cloneInto(clone.transform, map);
             return clone;
         }
-
     }
 
     public class Component : Object
