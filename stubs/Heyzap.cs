@@ -29,20 +29,29 @@ namespace Heyzap
         public static void ShowWithOptions(HZBannerShowOptions options) => Debug.Log("Heyzap: banner shown at the " + options.Position);
     }
 
-    public class HZInterstitialAd
+    /// <summary>What each kind of ad has of its own: its display listener and whether one is loaded.</summary>
+    public class HZAd<TKind>
     {
         public delegate void AdDisplayListener(string state, string tag);
 
         static AdDisplayListener listener;
-        static bool loaded;
+        protected static bool loaded;
 
         public static void SetDisplayListener(AdDisplayListener displayListener) => listener = displayListener;
         public static bool IsAvailable() => loaded;
 
+        protected static void tell(params string[] states)
+        {
+            foreach (string state in states) listener?.Invoke(state, "default");
+        }
+    }
+
+    public class HZInterstitialAd : HZAd<HZInterstitialAd>
+    {
         internal static void load()
         {
             loaded = true;
-            listener?.Invoke("available", "default");
+            tell("available");
         }
 
         /// <summary>Shows a loaded interstitial, then loads the next; without one it does nothing.</summary>
@@ -51,27 +60,18 @@ namespace Heyzap
             if (!loaded) return;
             loaded = false;
             Debug.Log("Heyzap: interstitial shown");
-            listener?.Invoke("show", "default");
-            listener?.Invoke("hide", "default");
+            tell("show", "hide");
             load();
         }
     }
 
-    public class HZIncentivizedAd
+    public class HZIncentivizedAd : HZAd<HZIncentivizedAd>
     {
-        public delegate void AdDisplayListener(string state, string tag);
-
-        static AdDisplayListener listener;
-        static bool loaded;
-
-        public static void SetDisplayListener(AdDisplayListener displayListener) => listener = displayListener;
-        public static bool IsAvailable() => loaded;
-
         public static void Fetch()
         {
             loaded = true;
             Debug.Log("Heyzap: rewarded ad fetched");
-            listener?.Invoke("available", "default");
+            tell("available");
         }
 
         /// <summary>Shows a fetched rewarded ad, watched to the end; without one it does nothing.</summary>
@@ -80,9 +80,7 @@ namespace Heyzap
             if (!loaded) return;
             loaded = false;
             Debug.Log("Heyzap: rewarded ad shown");
-            listener?.Invoke("show", "default");
-            listener?.Invoke("incentivized_result_complete", "default");
-            listener?.Invoke("hide", "default");
+            tell("show", "incentivized_result_complete", "hide");
         }
     }
 }
