@@ -67,9 +67,7 @@ namespace UnityEngine
         /// <summary>Empties the scene, as loading a new one does.</summary>
         public static void Clear()
         {
-            foreach (GameObject go in objects) go.destroyed = true;
-            foreach (Component c in objects.SelectMany(go => go.components)) c.destroyed = true;
-            objects.Clear();
+            foreach (GameObject go in objects.ToArray()) destroy(go);
             toDestroy.Clear();
             Physics.contacts.Clear();
             Input.held = Input.down = Input.up = false;
