@@ -47,7 +47,7 @@ public class LevelManager : MonoBehaviour
 
     private void updateProgressBar()
     {
-        if(LEVEL == 10){
+        if(LEVEL >= 10){
             level10ProgressBarContainer.SetActive(false);
             levelBarContainer.SetActive(false);
         }

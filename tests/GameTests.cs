@@ -287,6 +287,11 @@ public class GameTests : IDisposable
         loadScene();
         Assert.Equal("Level 2", scene.levelManager.levelText.text);
         Assert.Equal("50 / 250", scene.levelManager.ratioText.text);
+        scene.levelManager.collectXp(5800);
+        loadScene();
+        Assert.Equal(11, scene.levelManager.LEVEL);
+        Assert.False(scene.levelManager.levelBarContainer.activeSelf);
+        Assert.False(scene.levelManager.level10ProgressBarContainer.activeSelf);
     }
 
     [Fact]
