@@ -86,17 +86,17 @@ public class MyPlayer : Player {
        
         _rigidbody.AddForce(direction.normalized * moveForce);
 
-        float sizeAdd = 1.6f;
+        float pushDownHeight = 1.6f;
         // Height below which an extra downward force is applied. Maps 0 and 1 use their own
         // values.
         if (MapManager.instance.activeMapIndex == 0)
         {
-            sizeAdd = 1.4f;
+            pushDownHeight = 1.4f;
         }else if (MapManager.instance.activeMapIndex == 1)
         {
-            sizeAdd = 1.72f;
+            pushDownHeight = 1.72f;
         }
-        if (transform.position.y <= sizeAdd)
+        if (transform.position.y <= pushDownHeight)
         {
             _rigidbody.AddForce(Vector3.down * 80);
         }

@@ -130,29 +130,29 @@ public class Player : MonoBehaviour
 
         // Height below which extra downward force is added, per map; maps other than 0 and 1 use
         // 1.6.
-        float fixService = 1.6f;
+        float pushDownHeight = 1.6f;
         if(MapManager.instance.activeMapIndex == 0){
-            fixService = 1.4f;
+            pushDownHeight = 1.4f;
         }else if(MapManager.instance.activeMapIndex == 1){
-            fixService = 1.72f;
+            pushDownHeight = 1.72f;
         }
-        if(transform.position.y <= fixService)
+        if(transform.position.y <= pushDownHeight)
             _rigidbody.AddForce(Vector3.down * 80);
     }
     /// <summary>
     /// Rolls 1 to 10: at 7 or more (4 or more after a hit) it goes to a position, otherwise a
-    /// rival; goPlayerForSurce always picks a rival. Falls back to a position when no rival is
+    /// rival; goPlayerForSure always picks a rival. Falls back to a position when no rival is
     /// returned.
     /// </summary>
-    private void reArrangeTarget(bool goPositionForSure, bool goPlayerForSurce = false){
+    private void reArrangeTarget(bool preferPosition, bool goPlayerForSure = false){
         timerForNoHit = 0f;
-        int howMuchP = UnityEngine.Random.Range(1,11);
-        int goTargetEngnahehsment = 7;
+        int roll = UnityEngine.Random.Range(1,11);
+        int goPositionThreshold = 7;
 
-        if(goPositionForSure){
-            goTargetEngnahehsment = 4;
+        if(preferPosition){
+            goPositionThreshold = 4;
         }
-        if(howMuchP >= goTargetEngnahehsment && !goPlayerForSurce){
+        if(roll >= goPositionThreshold && !goPlayerForSure){
             max_time_for_no_hit = 6f;
             targetPos = GameManager.instance.getATargetPosforAI(this);
             engagedToAPlayer = false;
@@ -258,11 +258,9 @@ public class Player : MonoBehaviour
             return 1;
         }
         if(opponentSize>mySize){
-            float difirenceSizeNowOP = opponentSize-mySize;
-            return 1f+difirenceSizeNowOP;
+            return 1f+(opponentSize-mySize);
         }else if(mySize>opponentSize){
-            float difirenceSizeNowMY = mySize-opponentSize;
-            return 1f-difirenceSizeNowMY;
+            return 1f-(mySize-opponentSize);
         }
         return 1;
     }
