@@ -38,17 +38,17 @@ public class UIManager : MonoBehaviour
         GameManager.instance.startGame();
     }
 
-    public void gameOver(int playerIndex, bool killedAll){
+    public void gameOver(int rank, bool killedAll){
         tutorialPanel.gameObject.SetActive(false);
         inGamePanel.gameObject.SetActive(false);
         gameOverPanel.gameObject.SetActive(true);
-        // playerIndex is shown as the rank; 1 also shows the first place panel.
-        rankText.text = string.Empty + playerIndex;
+        // Rank 1 also shows the first place panel.
+        rankText.text = string.Empty + rank;
         killText.text = string.Empty + (GameManager.instance.myPlayer.getKillCount());
         xpText.text = string.Empty + (GameManager.instance.myPlayer.getScore()) + " !";
         // The double button is enabled only when the ad service reports an incentivized ad ready.
         doubleXpButton.interactable = AdManager.instance.isIncentivizedAvailable();
-        if(playerIndex == 1){
+        if(rank == 1){
             rank1Panel.SetActive(true);
             rank1DescriptionText.text = getRandomRank1Text();
         }else{
