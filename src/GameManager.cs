@@ -199,7 +199,7 @@ public class GameManager : MonoBehaviour {
     /// Tries up to 21 random spawn points for one in a suitable direction, then returns one without
     /// checking.
     /// </summary>
-    public Vector3 getATargetPosforAI(Player forWho)
+    public Vector3 getATargetPosForAI(Player forWho)
     {
         for (int i = 20; i >= 0; i--)
         {

@@ -154,14 +154,14 @@ public class Player : MonoBehaviour
         }
         if(roll >= goPositionThreshold && !goPlayerForSure){
             max_time_for_no_hit = 6f;
-            targetPos = GameManager.instance.getATargetPosforAI(this);
+            targetPos = GameManager.instance.getATargetPosForAI(this);
             engagedToAPlayer = false;
             targetPlayer = null;
         }else{
             targetPlayer = GameManager.instance.getATargetForAI(this);
             if(targetPlayer == null){
                 max_time_for_no_hit = 6f;
-                targetPos = GameManager.instance.getATargetPosforAI(this);
+                targetPos = GameManager.instance.getATargetPosForAI(this);
                 engagedToAPlayer = false;
                 targetPlayer = null;
             }else{
