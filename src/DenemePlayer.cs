@@ -6,13 +6,13 @@ public class DenemePlayer : MonoBehaviour{
 
 	private Rigidbody rb;
 	
-	private static float decoyCoefficient = 200f;
+	private static float decayCoefficient = 200f;
 
 	private static float reMergeTime = 20f;
 
-	private static float splitTreshold = 20f;
+	private static float splitThreshold = 20f;
 
-	private static float ejectTreshold = 15f;
+	private static float ejectThreshold = 15f;
 	
 	private static float startMass = 10f;
 
@@ -130,7 +130,7 @@ public class DenemePlayer : MonoBehaviour{
 
 	void updateSizeRepeater(){
 		// Each tick removes 1/200 of the mass, e.g. 40 becomes 39.8.
-		mass = mass - (mass/decoyCoefficient);
+		mass = mass - (mass/decayCoefficient);
 		// Off-screen objects are resized here once a second instead of every physics step.
 		if(!onScreen){
 			updateSize();
