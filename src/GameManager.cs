@@ -71,7 +71,7 @@ public class GameManager : MonoBehaviour {
             myRank = 2;
         }
         else{
-            myRank = aiPlayerList.Count() + 1;
+            myRank = aiPlayerList.Count + 1;
         }
 
         UIManager.instance.gameOver(myRank,killedAll);

@@ -146,7 +146,7 @@ public class Player : MonoBehaviour
     /// </summary>
     private void reArrangeTarget(bool preferPosition, bool goPlayerForSure = false){
         timerForNoHit = 0f;
-        int roll = UnityEngine.Random.Range(1,11);
+        int roll = Random.Range(1,11);
         int goPositionThreshold = 7;
 
         if(preferPosition){
@@ -174,8 +174,8 @@ public class Player : MonoBehaviour
     /// Mass follows drag: 5.4 drag gives mass 1.08.
     /// </summary>
     public void updateDrag(){
-        _rigidbody.drag = dragMultiplier * 1;
-        _rigidbody.mass = (_rigidbody.drag/5f);
+        _rigidbody.drag = dragMultiplier;
+        _rigidbody.mass = _rigidbody.drag/5f;
     }
 
     public void prepareForGame(){
@@ -300,6 +300,6 @@ public class Player : MonoBehaviour
 
     protected void updateScoreText(){
         // The "#.0" format shows zero as ".0".
-        scoreText.text = string.Empty + score.ToString("#.0");
+        scoreText.text = score.ToString("#.0");
     }
 }
